@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum VehicleStatus
+{
+    Empty, Player
+}
+
+public class AIVehicle : MonoBehaviour
+{
+    public VehicleStatus vehicleStatus;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MegaRampFinishedPoint : MonoBehaviour
+{
+    // The camera that EndCamera hands back to.
+    public Camera mainCamera;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StatusInGame : MonoBehaviour
+{
+    public int hp = 100;
+}
