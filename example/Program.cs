@@ -21,21 +21,21 @@ class Program
         }
 
         scene.fighter.gameObject.SendMessage("OnTriggerEnter", scene.fist);
-        Console.WriteLine("2. Blow with isAttack off: Fighter hp {0}", Hp(scene.fighter));
+        Console.WriteLine("2. Blow with isAttack off: Fighter hp {0}", Scene.Hp(scene.fighter));
         GlobalConstant.isAttack = true;
         foreach (AICharacterControl person in people.Take(4))
         {
             person.gameObject.SendMessage("OnTriggerEnter", scene.fist);
             Animator animator = person.GetComponent<Animator>();
             Console.WriteLine("2. Blow: {0} hp {1}, isAttack {2}, isRun {3}, isShooter {4}, weapon shown {5}, speed {6}, path left {7:F1}",
-                person.charaterAction, Hp(person), animator.GetBool("isAttack"), animator.GetBool("isRun"), animator.GetBool("isShooter"),
+                person.charaterAction, Scene.Hp(person), animator.GetBool("isAttack"), animator.GetBool("isRun"), animator.GetBool("isShooter"),
                 person.WeaponObj.activeSelf, person.agent.speed, person.agent.remainingDistance);
         }
 
         Scene.Run(6);
         Console.WriteLine("6. Chase: Fighter {0:F1} from the player, walkInAttack {1}; Shooter {2:F1} and PoliceMan {3:F1} from the player, {4} projectiles in flight, hands-up sound {5}",
-            Distance(scene.fighter, scene.player), scene.fighter.GetComponent<Animator>().GetBool("walkInAttack"),
-            Distance(scene.shooter, scene.player), Distance(scene.policeMan, scene.player), Scene.Count("Bullet(Clone)"),
+            scene.Distance(scene.fighter), scene.fighter.GetComponent<Animator>().GetBool("walkInAttack"),
+            scene.Distance(scene.shooter), scene.Distance(scene.policeMan), Scene.Count("Bullet(Clone)"),
             scene.policeMan.audioSource.isPlaying);
         Scene.Run(2);
         Console.WriteLine("2. 8 s after the blow: Fighter weapon shown {0}, isAttack {1}, speed {2}",
@@ -56,29 +56,29 @@ class Program
         scene.policeManStatic.activeEnemy = true;
         Scene.Run(0.1f);
         Console.WriteLine("7. Alarm: static police speed {0}, weapon shown {1}, {2:F1} from the player", scene.policeManStatic.agent.speed,
-            scene.policeManStatic.WeaponObj.activeSelf, Distance(scene.policeManStatic, scene.player));
+            scene.policeManStatic.WeaponObj.activeSelf, scene.Distance(scene.policeManStatic));
         Scene.Run(6);
         Console.WriteLine("7. Static police {0:F1} from the player, hands-up sound {1}, weaponOn {2}, StartFight {3}",
-            Distance(scene.policeManStatic, scene.player), scene.policeManStatic.audioSource.isPlaying,
+            scene.Distance(scene.policeManStatic), scene.policeManStatic.audioSource.isPlaying,
             scene.policeManStatic.GetComponent<Animator>().GetBool("weaponOn"), scene.policeManStatic.GetComponent<Animator>().GetBool("StartFight"));
 
         Rigidbody car = scene.car.GetComponent<Rigidbody>();
         car.velocity = new Vector3(4, 0, 0);
         scene.runner.gameObject.SendMessage("OnCollisionEnter", new Collision(scene.car));
-        Console.WriteLine("4. Car at speed 4 into the Runner: hp {0}", Hp(scene.runner));
+        Console.WriteLine("4. Car at speed 4 into the Runner: hp {0}", Scene.Hp(scene.runner));
         car.velocity = new Vector3(12, 0, 0);
         scene.runner.gameObject.SendMessage("OnCollisionEnter", new Collision(scene.car));
-        Console.WriteLine("4. Car at speed 12 into the Runner: hp {0}, blood {1}, policeManActive {2}, KILL 100 PEOPLE {3}", Hp(scene.runner),
+        Console.WriteLine("4. Car at speed 12 into the Runner: hp {0}, blood {1}, policeManActive {2}, KILL 100 PEOPLE {3}", Scene.Hp(scene.runner),
             Scene.Count("Blood(Clone)"), GlobalConstant.policeManActive, AchievementUpdater.Instance.counts["KILL 100 PEOPLE"]);
         Scene.Run(0.1f);
         Console.WriteLine("4. Next step: Runner's script {0}, money bags {1}", Script(scene.runner), Scene.Count("MoneyBag(Clone)"));
 
-        while (Hp(scene.fighter) > 0)
+        while (Scene.Hp(scene.fighter) > 0)
         {
             GlobalConstant.isAttack = true;
             GlobalConstant.isEnemyFight = true;
             scene.fighter.gameObject.SendMessage("OnCollisionEnter", new Collision(scene.fist));
-            Console.WriteLine("3. Blow into the Fighter: hp {0}, isAttack {1}, isEnemyFight {2}", Hp(scene.fighter), GlobalConstant.isAttack, GlobalConstant.isEnemyFight);
+            Console.WriteLine("3. Blow into the Fighter: hp {0}, isAttack {1}, isEnemyFight {2}", Scene.Hp(scene.fighter), GlobalConstant.isAttack, GlobalConstant.isEnemyFight);
         }
         Scene.Run(0.1f);
         GameObject body = scene.fighter.gameObject;
@@ -108,16 +108,6 @@ class Program
         Scene.Run(3);
         Console.WriteLine("9. 3 s later: camera1 {0}, camera2 {1}, main camera {2}", scene.endCamera.camera1.activeSelf,
             scene.endCamera.camera2.activeSelf, scene.endCamera.megaRampFinished.mainCamera.enabled);
-    }
-
-    static int Hp(AICharacterControl person)
-    {
-        return person.GetComponent<StatusInGame>().hp;
-    }
-
-    static float Distance(AICharacterControl person, GameObject other)
-    {
-        return Vector3.Distance(person.transform.position, other.transform.position);
     }
 
     static string Script(AICharacterControl person)

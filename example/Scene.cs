@@ -108,4 +108,14 @@ public class Scene
     {
         return Engine.Objects.Count(o => o.name == name);
     }
+
+    public static int Hp(AICharacterControl person)
+    {
+        return person.GetComponent<StatusInGame>().hp;
+    }
+
+    public float Distance(AICharacterControl person)
+    {
+        return Vector3.Distance(person.transform.position, player.transform.position);
+    }
 }

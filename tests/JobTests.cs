@@ -20,19 +20,9 @@ public class JobTests
         person.gameObject.SendMessage("OnCollisionEnter", new Collision(scene.car));
     }
 
-    internal static int Hp(AICharacterControl person)
-    {
-        return person.GetComponent<StatusInGame>().hp;
-    }
-
     internal static bool Flag(AICharacterControl person, string name)
     {
         return person.GetComponent<Animator>().GetBool(name);
-    }
-
-    internal static float Distance(AICharacterControl person, Scene scene)
-    {
-        return Vector3.Distance(person.transform.position, scene.player.transform.position);
     }
 
     internal static int Kills()
@@ -65,7 +55,7 @@ public class JobTests
         foreach (AICharacterControl person in new[] { scene.fighter, scene.runner, scene.shooter, scene.policeMan })
         {
             Blow(person, scene);
-            Assert.Equal(75, Hp(person));
+            Assert.Equal(75, Scene.Hp(person));
         }
 
         Assert.True(scene.fighter.WeaponObj.activeSelf);
@@ -88,7 +78,7 @@ public class JobTests
         GlobalConstant.isAttack = GlobalConstant.isEnemyFight = true;
         scene.fighter.gameObject.SendMessage("OnCollisionEnter", new Collision(scene.fist));
         Scene.Run(0.1f);
-        Assert.Equal(25, Hp(scene.fighter));
+        Assert.Equal(25, Scene.Hp(scene.fighter));
         Assert.True(scene.fighter);
 
         scene.fighter.gameObject.SendMessage("OnCollisionEnter", new Collision(scene.fist));
@@ -106,7 +96,7 @@ public class JobTests
         int kills = Kills();
         RunOver(scene.runner, scene, 5);
 
-        Assert.Equal(0, Hp(scene.runner));
+        Assert.Equal(0, Scene.Hp(scene.runner));
         Assert.Equal(1, Scene.Count("Blood(Clone)"));
         Assert.True(GlobalConstant.policeManActive);
         Assert.Equal(kills + 1, Kills());
@@ -157,12 +147,12 @@ public class JobTests
         }
         Scene.Run(0.1f);
         Quaternion look = Quaternion.LookRotation(scene.player.transform.position - scene.fighter.transform.position);
-        Assert.Equal(Distance(scene.fighter, scene), scene.fighter.agent.remainingDistance, 3);
+        Assert.Equal(scene.Distance(scene.fighter), scene.fighter.agent.remainingDistance, 3);
         Assert.Equal(look.y, scene.fighter.transform.rotation.y, 3);
         Assert.Equal(look.w, scene.fighter.transform.rotation.w, 3);
 
         Scene.Run(6);
-        Assert.InRange(Distance(scene.policeMan, scene), 2, 14);
+        Assert.InRange(scene.Distance(scene.policeMan), 2, 14);
         Assert.True(scene.policeMan.audioSource.isPlaying);
         Assert.NotEqual(0, Scene.Count("Bullet(Clone)"));
         GlobalConstant.isGameOver = true;
@@ -180,10 +170,10 @@ public class JobTests
         scene.policeManStatic.activeEnemy = true;
         Scene.Run(0.1f);
         Assert.Equal(6, scene.policeManStatic.agent.speed);
-        Assert.Equal(Distance(scene.policeManStatic, scene), scene.policeManStatic.agent.remainingDistance, 3);
+        Assert.Equal(scene.Distance(scene.policeManStatic), scene.policeManStatic.agent.remainingDistance, 3);
 
         Scene.Run(5);
-        Assert.InRange(Distance(scene.policeManStatic, scene), 2, 14);
+        Assert.InRange(scene.Distance(scene.policeManStatic), 2, 14);
         Assert.True(scene.policeManStatic.audioSource.isPlaying);
         Assert.True(scene.policeManStatic.WeaponObj.activeSelf);
         Assert.NotEqual(0, Scene.Count("Bullet(Clone)"));
@@ -208,7 +198,7 @@ public class JobTests
         {
             Assert.True(Flag(gunman, "isShooter"));
             Scene.Run(0.1f);
-            Assert.Equal(Distance(gunman, scene), gunman.agent.remainingDistance, 3);
+            Assert.Equal(scene.Distance(gunman), gunman.agent.remainingDistance, 3);
         }
     }
 

@@ -11,17 +11,17 @@ public class RuleTests
         Scene scene = Scene.Build();
         Scene.Run(0.1f);
         scene.fighter.gameObject.SendMessage("OnTriggerEnter", scene.fist);
-        Assert.Equal(100, Hp(scene.fighter));
+        Assert.Equal(100, Scene.Hp(scene.fighter));
         Assert.False(scene.fighter.WeaponObj.activeSelf);
 
         RunOver(scene.runner, scene, 4);
-        Assert.Equal(100, Hp(scene.runner));
+        Assert.Equal(100, Scene.Hp(scene.runner));
         Assert.Equal(0, Scene.Count("Blood(Clone)"));
 
         int kills = Kills();
         scene.car.GetComponent<AIVehicle>().vehicleStatus = VehicleStatus.Empty;
         RunOver(scene.runner, scene, 5);
-        Assert.Equal(0, Hp(scene.runner));
+        Assert.Equal(0, Scene.Hp(scene.runner));
         Assert.False(GlobalConstant.policeManActive);
         Assert.Equal(kills, Kills());
     }
@@ -53,7 +53,7 @@ public class RuleTests
         Assert.False(scene.fighter.WeaponObj.activeSelf);
         Assert.False(Flag(scene.fighter, "isAttack"));
         Assert.Equal(7, scene.fighter.agent.speed);
-        Assert.NotEqual(Distance(scene.fighter, scene), scene.fighter.agent.remainingDistance, 1);
+        Assert.NotEqual(scene.Distance(scene.fighter), scene.fighter.agent.remainingDistance, 1);
     }
 
     [Fact]
@@ -112,6 +112,6 @@ public class RuleTests
         Scene.Run(2.1f);
         Assert.True(Flag(scene.policeManStatic, "onGameOver"));
         Assert.Equal(0, Scene.Count("Bullet(Clone)"));
-        Assert.NotEqual(Distance(scene.policeManStatic, scene), scene.policeManStatic.agent.remainingDistance, 1);
+        Assert.NotEqual(scene.Distance(scene.policeManStatic), scene.policeManStatic.agent.remainingDistance, 1);
     }
 }
