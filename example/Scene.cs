@@ -93,6 +93,8 @@ public class Scene
         // Gunmen and police stop 14 units off, as ResetStopingDistance sets; a Fighter within reach.
         if (action == AICharacterControl.CharacterAction.Fighter) ai.GetComponent<NavMeshAgent>().stoppingDistance = 1.5f;
         else if (action != AICharacterControl.CharacterAction.Runner) ai.GetComponent<NavMeshAgent>().stoppingDistance = 14;
+        // Static police stand with the agent off until the alarm wakes them.
+        if (action == AICharacterControl.CharacterAction.PoliceManStatic) ai.GetComponent<NavMeshAgent>().enabled = false;
         return ai;
     }
 

@@ -34,6 +34,7 @@ public class AICharacterControl : MonoBehaviour
     Vector3 forceDiraction;
     bool isAttack;
     bool isActive;
+    bool isDead;
     public Rigidbody forcePoint;
     public CharacterJoint joint;
     IEnumerator myCouritine;
@@ -186,8 +187,9 @@ public class AICharacterControl : MonoBehaviour
                         isAttack = true;
                         AttackAnimControl(isAttack);
                         GlobalConstant.isEnemyFight = true;
-                        // A Fighter stays hostile for 8 seconds after being struck, then
+                        // A Fighter stays hostile for 8 seconds after the last blow, then
                         // MoveControlAfterAttack sends it back to wandering.
+                        CancelInvoke("MoveControlAfterAttack");
                         Invoke("MoveControlAfterAttack", 8f);
                         break;
                     case CharacterAction.Runner:
@@ -220,6 +222,8 @@ public class AICharacterControl : MonoBehaviour
 
     private void Dead()                                      //the dying with his own direction
     {
+        if (isDead) return;
+        isDead = true;
         try
         {
 
@@ -229,12 +233,8 @@ public class AICharacterControl : MonoBehaviour
             StopCoroutine(myCouritine);
             if (WeaponObj != null) WeaponObj.SetActive(false);
 
-            // VelocityChange ignores mass, so the limb gets 300 units per second along
-            // forceDiraction; forceDiraction is only set by a melee hit, so a vehicle kill uses
-            // whatever value it already held, which is zero if there was no earlier hit.
-            forcePoint.AddForce(forceDiraction * 300, ForceMode.VelocityChange);
-            // Destroying this component ends its coroutines and its Update, so Dead runs only once
-            // even though Update and ChangePosition both call it when hp is at or below zero.
+            // Destroying this component ends its coroutines and its Update at the end of the frame;
+            // until then isDead keeps the calls from Update and ChangePosition from dying again.
             Destroy(GetComponent<AICharacterControl>());
             GetComponent<Rigidbody>().isKinematic= true;
             transform.GetComponent<Collider>().isTrigger = true;
@@ -245,6 +245,10 @@ public class AICharacterControl : MonoBehaviour
             // animator and the character controller are off, so the physics pose is not
             // overwritten by animation.
             DisableRagdoll(true);
+            // VelocityChange ignores mass, so the limb, no longer kinematic, gets 300 units per
+            // second along forceDiraction; forceDiraction is only set by a melee hit, so a vehicle
+            // kill uses whatever value it already held, which is zero if there was no earlier hit.
+            forcePoint.AddForce(forceDiraction * 300, ForceMode.VelocityChange);
             GetComponent<AudioSource>().clip = deathSoundClips[Random.Range(0, deathSoundClips.Length)];
             GetComponent<AudioSource>().Play();
 
@@ -284,7 +288,7 @@ public class AICharacterControl : MonoBehaviour
         {
             try
             {
-                if (agent.enabled)
+                if (agent.enabled || charaterAction == CharacterAction.PoliceManStatic)
                 {
                     if (status.hp <= 0)
                     {

@@ -15,10 +15,11 @@ namespace UnityEngine
         public bool isKinematic;
         public Vector3 velocity;
 
-        // A velocity change ignores mass, so it is added to the velocity as it is.
+        // A velocity change ignores mass, so it is added to the velocity as it is; a kinematic body
+        // is moved by its transform alone and takes no force.
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += force;
+            if (!isKinematic) velocity += force;
         }
     }
 

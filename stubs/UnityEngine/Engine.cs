@@ -40,7 +40,6 @@ namespace UnityEngine
         {
             Time.deltaTime = seconds;
             Time.time += seconds;
-            DestroyDue();
             foreach (MonoBehaviour script in Scripts().Where(s => !s.started))
             {
                 script.started = true;

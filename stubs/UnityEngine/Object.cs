@@ -40,10 +40,11 @@ namespace UnityEngine
             return copy;
         }
 
-        // Gone for the loop once its destroy is due, or its object's or a parent's is.
+        // Gone for the loop once it is destroyed, or its object or a parent is; a Destroy takes
+        // effect at the end of the step, as the engine's does at the end of the frame.
         internal virtual bool Gone()
         {
-            return destroyed || Engine.Due(destroyAt);
+            return destroyed;
         }
     }
 
@@ -205,6 +206,11 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.invokes.Add(new Engine.Routine { owner = this, method = methodName, due = Time.time + time });
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(r => r.owner == this && r.method == methodName);
         }
 
         public static void print(object message)
