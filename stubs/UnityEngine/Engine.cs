@@ -47,11 +47,11 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour script in Scripts())
             {
-                if (!script.Gone()) Call(script, "Update");
+                Call(script, "Update");
             }
             foreach (Routine routine in routines.ToList())
             {
-                if (Due(routine.due) && routines.Contains(routine) && !routine.owner.Gone() && routine.owner.gameObject.activeInHierarchy)
+                if (Due(routine.due) && routines.Contains(routine) && routine.owner.gameObject.activeInHierarchy)
                 {
                     Resume(routine);
                 }
@@ -59,7 +59,7 @@ namespace UnityEngine
             foreach (Routine invoke in invokes.Where(i => Due(i.due)).ToList())
             {
                 invokes.Remove(invoke);
-                if (!invoke.owner.Gone()) Call(invoke.owner, invoke.method);
+                Call(invoke.owner, invoke.method);
             }
             foreach (AI.NavMeshAgent agent in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<AI.NavMeshAgent>()).ToList())
             {
@@ -85,7 +85,7 @@ namespace UnityEngine
         static List<MonoBehaviour> Scripts()
         {
             return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>())
-                .Where(s => s.enabled && !s.Gone()).ToList();
+                .Where(s => s.enabled).ToList();
         }
 
         internal static void Resume(Routine routine)

@@ -19,6 +19,7 @@ namespace UnityEngine
             return !ReferenceEquals(obj, null) && !obj.destroyed;
         }
 
+        // Takes effect at the end of the step, as the engine's does at the end of the frame.
         public static void Destroy(Object obj, float t = 0)
         {
             obj.destroyAt = Math.Min(obj.destroyAt, Time.time + t);
@@ -38,13 +39,6 @@ namespace UnityEngine
                 copy.Add(clone);
             }
             return copy;
-        }
-
-        // Gone for the loop once it is destroyed, or its object or a parent is; a Destroy takes
-        // effect at the end of the step, as the engine's does at the end of the frame.
-        internal virtual bool Gone()
-        {
-            return destroyed;
         }
     }
 
@@ -119,11 +113,6 @@ namespace UnityEngine
                 Engine.Call(script, methodName, value);
             }
         }
-
-        internal override bool Gone()
-        {
-            return base.Gone() || (transform.parent != null && transform.parent.gameObject.Gone());
-        }
     }
 
     public class Component : Object
@@ -145,11 +134,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type)
         {
             return transform.Descendants().SelectMany(t => t.gameObject.components).Where(type.IsInstanceOfType).ToArray();
-        }
-
-        internal override bool Gone()
-        {
-            return base.Gone() || gameObject.Gone();
         }
     }
 
