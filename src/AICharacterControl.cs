@@ -102,7 +102,7 @@ public class AICharacterControl : MonoBehaviour
             isActive = false;
         }
     }
-    private void DisableRagdoll(bool active)
+    private void EnableRagdoll(bool active)
     {
         Component[] rigibodys = playerRoot.GetComponentsInChildren(typeof(Rigidbody));
         Component[] colliders = playerRoot.GetComponentsInChildren(typeof(Collider));
@@ -244,7 +244,7 @@ public class AICharacterControl : MonoBehaviour
             // Ragdoll bodies become non-kinematic and their colliders switch on only after the
             // animator and the character controller are off, so the physics pose is not
             // overwritten by animation.
-            DisableRagdoll(true);
+            EnableRagdoll(true);
             // VelocityChange ignores mass, so the limb, no longer kinematic, gets 300 units per
             // second along forceDiraction; forceDiraction is only set by a melee hit, so a vehicle
             // kill uses whatever value it already held, which is zero if there was no earlier hit.
