@@ -31,13 +31,13 @@ public class AICharacterControl : MonoBehaviour
     public NavMeshAgent agent { get; private set; }             // the navmesh agent required for the path finding
     public ThirdPersonCharacter character { get; private set; } // the character we are controlling
     bool playerTouch;
-    Vector3 forceDiraction;
+    Vector3 forceDirection;
     bool isAttack;
     bool isActive;
     bool isDead;
     public Rigidbody forcePoint;
     public CharacterJoint joint;
-    IEnumerator myCouritine;
+    IEnumerator myCoroutine;
 
     float fightrangeDistance = 2f;
     Quaternion targetlook;
@@ -61,12 +61,12 @@ public class AICharacterControl : MonoBehaviour
 			agent.SetDestination (RandomNavmeshLocation (200f));
 		}
 
-        // The running coroutine comes from the first ChangePosition() call, while myCouritine
-        // holds a second, never-started enumerator, so StopCoroutine(myCouritine) in Dead does not
+        // The running coroutine comes from the first ChangePosition() call, while myCoroutine
+        // holds a second, never-started enumerator, so StopCoroutine(myCoroutine) in Dead does not
         // stop the loop that is running; the loop ends through isActive or this component being
         // destroyed.
         StartCoroutine(ChangePosition());
-        myCouritine = ChangePosition();
+        myCoroutine = ChangePosition();
     }
 
     protected virtual void MuckAbout()
@@ -104,10 +104,10 @@ public class AICharacterControl : MonoBehaviour
     }
     private void EnableRagdoll(bool active)
     {
-        Component[] rigibodys = playerRoot.GetComponentsInChildren(typeof(Rigidbody));
+        Component[] rigidbodies = playerRoot.GetComponentsInChildren(typeof(Rigidbody));
         Component[] colliders = playerRoot.GetComponentsInChildren(typeof(Collider));
 
-        foreach (Rigidbody rigi in rigibodys)
+        foreach (Rigidbody rigi in rigidbodies)
         {
 
             rigi.isKinematic = !active;
@@ -126,8 +126,8 @@ public class AICharacterControl : MonoBehaviour
             // limb that is not swinging does no damage.
             if (GlobalConstant.isAttack)
             {
-                forceDiraction = collision.transform.position - transform.position;
-                forceDiraction = -forceDiraction.normalized;
+                forceDirection = collision.transform.position - transform.position;
+                forceDirection = -forceDirection.normalized;
                 status.hp -= GlobalConstant.hitPower;
                 if (status.hp <= 0)
                 {
@@ -230,7 +230,7 @@ public class AICharacterControl : MonoBehaviour
             // Everything after this point depends on the earlier steps succeeding, because any
             // exception jumps to the catch and skips the rest, including the death sound, the
             // delayed Destroy and the money bag.
-            StopCoroutine(myCouritine);
+            StopCoroutine(myCoroutine);
             if (WeaponObj != null) WeaponObj.SetActive(false);
 
             // Destroying this component ends its coroutines and its Update at the end of the frame;
@@ -246,9 +246,9 @@ public class AICharacterControl : MonoBehaviour
             // overwritten by animation.
             EnableRagdoll(true);
             // VelocityChange ignores mass, so the limb, no longer kinematic, gets 300 units per
-            // second along forceDiraction; forceDiraction is only set by a melee hit, so a vehicle
+            // second along forceDirection; forceDirection is only set by a melee hit, so a vehicle
             // kill uses whatever value it already held, which is zero if there was no earlier hit.
-            forcePoint.AddForce(forceDiraction * 300, ForceMode.VelocityChange);
+            forcePoint.AddForce(forceDirection * 300, ForceMode.VelocityChange);
             GetComponent<AudioSource>().clip = deathSoundClips[Random.Range(0, deathSoundClips.Length)];
             GetComponent<AudioSource>().Play();
 
