@@ -26,31 +26,30 @@ class Program
         foreach (AICharacterControl person in people.Take(4))
         {
             person.gameObject.SendMessage("OnTriggerEnter", scene.fist);
-            Animator animator = person.GetComponent<Animator>();
             Console.WriteLine("Blow: {0} hp {1}, isAttack {2}, isRun {3}, isShooter {4}, weapon shown {5}, speed {6}, path left {7:F1}",
-                person.charaterAction, Scene.Hp(person), animator.GetBool("isAttack"), animator.GetBool("isRun"), animator.GetBool("isShooter"),
+                person.charaterAction, Scene.Hp(person), Scene.Flag(person, "isAttack"), Scene.Flag(person, "isRun"), Scene.Flag(person, "isShooter"),
                 person.WeaponObj.activeSelf, person.agent.speed, person.agent.remainingDistance);
         }
 
         Scene.Run(6);
         Console.WriteLine("Chase: Fighter {0:F1} from the player, walkInAttack {1}; Shooter {2:F1} and PoliceMan {3:F1} from the player, {4} projectiles in flight, hands-up sound {5}",
-            scene.Distance(scene.fighter), scene.fighter.GetComponent<Animator>().GetBool("walkInAttack"),
+            scene.Distance(scene.fighter), Scene.Flag(scene.fighter, "walkInAttack"),
             scene.Distance(scene.shooter), scene.Distance(scene.policeMan), Scene.Count("Bullet(Clone)"),
             scene.policeMan.audioSource.isPlaying);
         Scene.Run(2);
         Console.WriteLine("8 s after the blow: Fighter weapon shown {0}, isAttack {1}, speed {2}",
-            scene.fighter.WeaponObj.activeSelf, scene.fighter.GetComponent<Animator>().GetBool("isAttack"), scene.fighter.agent.speed);
+            scene.fighter.WeaponObj.activeSelf, Scene.Flag(scene.fighter, "isAttack"), scene.fighter.agent.speed);
 
         scene.player.transform.position = scene.shooter.transform.position + new Vector3(1, 0, 0);
         Scene.Run(0.1f);
         Console.WriteLine("Player within 2 units of the Shooter: StartFight {0}, weapon shown {1}, isEnemyFight {2}",
-            scene.shooter.GetComponent<Animator>().GetBool("StartFight"), scene.shooter.WeaponObj.activeSelf, GlobalConstant.isEnemyFight);
+            Scene.Flag(scene.shooter, "StartFight"), scene.shooter.WeaponObj.activeSelf, GlobalConstant.isEnemyFight);
 
         foreach (AICharacterControl person in people)
         {
             person.RunOnFire();
             Console.WriteLine("Gunfire: {0} RunOnfire {1}, isShooter {2}, speed {3}", person.charaterAction,
-                person.GetComponent<Animator>().GetBool("RunOnfire"), person.GetComponent<Animator>().GetBool("isShooter"), person.agent.speed);
+                Scene.Flag(person, "RunOnfire"), Scene.Flag(person, "isShooter"), person.agent.speed);
         }
 
         scene.policeManStatic.activeEnemy = true;
@@ -60,7 +59,7 @@ class Program
         Scene.Run(6);
         Console.WriteLine("Static police {0:F1} from the player, hands-up sound {1}, weaponOn {2}, StartFight {3}",
             scene.Distance(scene.policeManStatic), scene.policeManStatic.audioSource.isPlaying,
-            scene.policeManStatic.GetComponent<Animator>().GetBool("weaponOn"), scene.policeManStatic.GetComponent<Animator>().GetBool("StartFight"));
+            Scene.Flag(scene.policeManStatic, "weaponOn"), Scene.Flag(scene.policeManStatic, "StartFight"));
 
         Rigidbody car = scene.car.GetComponent<Rigidbody>();
         car.velocity = new Vector3(4, 0, 0);
@@ -96,10 +95,10 @@ class Program
         Vector3 caught = scene.policeManStatic.transform.position;
         scene.player.transform.position = new Vector3(-80, 0, -80);
         Scene.Run(3);
-        Console.WriteLine("Game over: Shooter onGameOver {0}, PoliceMan onGameOver {1}", scene.shooter.GetComponent<Animator>().GetBool("onGameOver"),
-            scene.policeMan.GetComponent<Animator>().GetBool("onGameOver"));
+        Console.WriteLine("Game over: Shooter onGameOver {0}, PoliceMan onGameOver {1}", Scene.Flag(scene.shooter, "onGameOver"),
+            Scene.Flag(scene.policeMan, "onGameOver"));
         Console.WriteLine("Game over: static police onGameOver {0}, walked from {1} to {2}, the player now at {3}",
-            scene.policeManStatic.GetComponent<Animator>().GetBool("onGameOver"), caught, scene.policeManStatic.transform.position, scene.player.transform.position);
+            Scene.Flag(scene.policeManStatic, "onGameOver"), caught, scene.policeManStatic.transform.position, scene.player.transform.position);
 
         scene.endCamera.gameObject.SetActive(true);
         Scene.Run(0.1f);

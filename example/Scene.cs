@@ -116,6 +116,11 @@ public class Scene
         return person.GetComponent<StatusInGame>().hp;
     }
 
+    public static bool Flag(AICharacterControl person, string name)
+    {
+        return person.GetComponent<Animator>().GetBool(name);
+    }
+
     public float Distance(AICharacterControl person)
     {
         return Vector3.Distance(person.transform.position, player.transform.position);

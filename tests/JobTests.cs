@@ -20,11 +20,6 @@ public class JobTests
         person.gameObject.SendMessage("OnCollisionEnter", new Collision(scene.car));
     }
 
-    internal static bool Flag(AICharacterControl person, string name)
-    {
-        return person.GetComponent<Animator>().GetBool(name);
-    }
-
     internal static int Kills()
     {
         int kills;
@@ -59,13 +54,13 @@ public class JobTests
         }
 
         Assert.True(scene.fighter.WeaponObj.activeSelf);
-        Assert.True(Flag(scene.fighter, "isAttack"));
+        Assert.True(Scene.Flag(scene.fighter, "isAttack"));
         Assert.Equal(7, scene.runner.agent.speed);
-        Assert.True(Flag(scene.runner, "isRun"));
+        Assert.True(Scene.Flag(scene.runner, "isRun"));
         foreach (AICharacterControl gunman in new[] { scene.shooter, scene.policeMan })
         {
             Assert.Equal(0, gunman.agent.remainingDistance);
-            Assert.True(Flag(gunman, "isShooter"));
+            Assert.True(Scene.Flag(gunman, "isShooter"));
         }
     }
 
@@ -158,8 +153,8 @@ public class JobTests
         GlobalConstant.isGameOver = true;
         Scene.Run(2.1f);
         Assert.Equal(0, Scene.Count("Bullet(Clone)"));
-        Assert.True(Flag(scene.shooter, "onGameOver"));
-        Assert.True(Flag(scene.policeMan, "onGameOver"));
+        Assert.True(Scene.Flag(scene.shooter, "onGameOver"));
+        Assert.True(Scene.Flag(scene.policeMan, "onGameOver"));
     }
 
     [Fact]
@@ -191,12 +186,12 @@ public class JobTests
 
         foreach (AICharacterControl runner in new[] { scene.fighter, scene.runner })
         {
-            Assert.True(Flag(runner, "RunOnfire"));
+            Assert.True(Scene.Flag(runner, "RunOnfire"));
             Assert.Equal(6, runner.agent.speed);
         }
         foreach (AICharacterControl gunman in new[] { scene.shooter, scene.policeMan })
         {
-            Assert.True(Flag(gunman, "isShooter"));
+            Assert.True(Scene.Flag(gunman, "isShooter"));
             Scene.Run(0.1f);
             Assert.Equal(scene.Distance(gunman), gunman.agent.remainingDistance, 3);
         }

@@ -47,11 +47,11 @@ public class RuleTests
         Blow(scene.fighter, scene);
         Scene.Run(7.9f);
         Assert.True(scene.fighter.WeaponObj.activeSelf);
-        Assert.True(Flag(scene.fighter, "isAttack"));
+        Assert.True(Scene.Flag(scene.fighter, "isAttack"));
 
         Scene.Run(0.1f);
         Assert.False(scene.fighter.WeaponObj.activeSelf);
-        Assert.False(Flag(scene.fighter, "isAttack"));
+        Assert.False(Scene.Flag(scene.fighter, "isAttack"));
         Assert.Equal(7, scene.fighter.agent.speed);
         Assert.NotEqual(scene.Distance(scene.fighter), scene.fighter.agent.remainingDistance, 1);
     }
@@ -68,8 +68,8 @@ public class RuleTests
         foreach (AICharacterControl person in new[] { scene.fighter, scene.runner, scene.shooter, scene.policeMan })
         {
             person.RunOnFire();
-            Assert.False(Flag(person, "isShooter"));
-            Assert.False(Flag(person, "RunOnfire"));
+            Assert.False(Scene.Flag(person, "isShooter"));
+            Assert.False(Scene.Flag(person, "RunOnfire"));
             Assert.Equal(3.5f, person.agent.speed);
         }
         Assert.NotEqual(0, scene.shooter.agent.remainingDistance);
@@ -84,13 +84,13 @@ public class RuleTests
         {
             Blow(gunman, scene);
             Scene.Run(6);
-            Assert.True(Flag(gunman, "weaponOn"));
-            Assert.False(Flag(gunman, "StartFight"));
+            Assert.True(Scene.Flag(gunman, "weaponOn"));
+            Assert.False(Scene.Flag(gunman, "StartFight"));
             Assert.True(gunman.WeaponObj.activeSelf);
 
             scene.player.transform.position = gunman.transform.position + new Vector3(1, 0, 0);
             Scene.Run(0.1f);
-            Assert.True(Flag(gunman, "StartFight"));
+            Assert.True(Scene.Flag(gunman, "StartFight"));
             Assert.False(gunman.WeaponObj.activeSelf);
             Assert.True(GlobalConstant.isEnemyFight);
         }
@@ -110,7 +110,7 @@ public class RuleTests
         Scene.Run(0.1f);
         scene.player.transform.position = new Vector3(-80, 0, -80);
         Scene.Run(2.1f);
-        Assert.True(Flag(scene.policeManStatic, "onGameOver"));
+        Assert.True(Scene.Flag(scene.policeManStatic, "onGameOver"));
         Assert.Equal(0, Scene.Count("Bullet(Clone)"));
         Assert.NotEqual(scene.Distance(scene.policeManStatic), scene.policeManStatic.agent.remainingDistance, 1);
     }
